@@ -1,0 +1,104 @@
+using Eto.Forms;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+
+namespace ElleVel.Classes
+{
+    class XmlManager
+    {
+
+        /// <summary>
+        /// Based on the <paramref name="InputsFromRhino"/> generate a XML file
+        /// that will be uploaded to azure for the later download at a local store
+        /// </summary>
+        /// <param name="InputsFromRhino"></param>
+        /// <param name="JobNumber"></param>
+        public static void GenerateXMLMeta(IEnumerable<PartManager> InputsFromRhino, string JobNumber, string MasterFile, string xmlFile, string referenceNumber)
+        {
+            // Without a master file nothing is written and no XML file is created.
+            if (string.IsNullOrEmpty(MasterFile))
+            {
+                MessageBox.Show("No primary ticket image selected or Master not saved");
+                return;
+            }
+
+            // An existing file at xmlFile is overwritten.
+            using (XmlWriter writer = XmlWriter.Create(xmlFile))
+            {
+                writer.WriteStartDocument();
+                writer.WriteStartElement("Job");
+
+                writer.WriteElementString("JobNumber", JobNumber);
+                writer.WriteElementString("AzureContainer", "rhinofiles");
+                writer.WriteElementString("MasterFile", MasterFile);
+                writer.WriteElementString("ReferenceNumber", referenceNumber ?? string.Empty);
+                // The local time uses the current culture's date separator, so the "/" may come
+                // out as another character.
+                writer.WriteElementString("TimeStamp", DateTime.Now.ToString("dd/MM/yyyy HH:mm"));
+                writer.WriteStartElement("Parts");
+
+
+                //add variations
+                int i = 0;
+                foreach (PartManager part in InputsFromRhino)
+                {
+                    // A volume of 0.001 or less marks a deleted part, written below with Delete
+                    // set to 1.
+                    if (part.Volume > 0.001)//added this here because if we delete the mesh we dont want uploading
+                    {
+                        writer.WriteStartElement("Part");
+                        // IDs follow the position in the list, deleted parts included, so PART0010
+                        // follows PART009.
+                        writer.WriteElementString("PartID", "PART00" + i.ToString());
+                        writer.WriteElementString("Delete", "0");
+                        writer.WriteElementString("MainPartType", part.MainPartType ?? "JR");
+                        writer.WriteElementString("Comment", part.Comment ?? string.Empty);
+                        writer.WriteElementString("ItemNumber", part.Alloys_Code ?? string.Empty);
+                        writer.WriteElementString("MeshFile", part.MeshFile ?? string.Empty);
+                        writer.WriteElementString("ImageFile", part.ImageFile ?? string.Empty);
+                        // Numbers other than PrintFee are written with the current culture, so
+                        // decimals may use commas. The null fallbacks never apply, since ToString
+                        // on a number does not return null.
+                        writer.WriteElementString("QTY", part.QTY.ToString() ?? "0");
+                        writer.WriteElementString("Volume", part.Volume.ToString() ?? string.Empty);
+                        writer.WriteElementString("Price", part.Price.ToString()   ?? string.Empty);
+                        writer.WriteElementString("PrintFee", part.PrintFee.ToString(CultureInfo.InvariantCulture));
+
+                        writer.WriteStartElement("BoundingBox");
+
+                        // Gives the box size per axis; for example Min (0,0,0) and Max (2,3,1)
+                        // writes X=2, Y=3, Z=1.
+                        Rhino.Geometry.Vector3d dims = part.BoundingBox.Max - part.BoundingBox.Min;
+
+                        
+                        writer.WriteElementString("X", dims.X.ToString());
+                        writer.WriteElementString("Y", dims.Y.ToString());
+                        writer.WriteElementString("Z", dims.Z.ToString());
+                        writer.WriteEndElement();
+
+
+                        writer.WriteEndElement();
+                        i++;
+
+                    }
+                    else
+                    {
+                        writer.WriteStartElement("Part");
+                        writer.WriteElementString("PartID", "PART00" + i.ToString());
+                        writer.WriteElementString("Delete", "1");
+                        writer.WriteEndElement();
+                        i++;
+
+                    }
+                }
+
+                // The using block also disposes the writer; closing it here first flushes before
+                // that.
+                writer.Close();
+
+            }
+        }
+    }
+}
