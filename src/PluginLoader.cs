@@ -3,7 +3,6 @@ using Eto.Forms;
 using Eto.Wpf.Forms.Controls;
 using Eto.Wpf.Forms.Menu;
 using ElleVel.ToolForms;
-using Rhino.Runtime;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -9,7 +9,6 @@ using Rhino.DocObjects;
 using System.Drawing;
 using Rhino.Input.Custom;
 using Rhino.Input;
-using Rhino.Render;
 
 namespace ElleVel.Classes
 {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using ElleVel;
-using static ElleVel.Classes.Constants;
 
 namespace ElleVel.Models
 {

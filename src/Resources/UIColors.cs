@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using ElleVel.Classes;
-using Rhino.UI;
 using Color = Eto.Drawing.Color;
 using Monitor = Eto.Forms.Screen;
 

@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using ElleVel.Resources;
 using ElleVel.Classes;
-using ElleVel.Classes.Logger;
 using Rhino;
 using System.Drawing.Text;
 using Color = Eto.Drawing.Color;
