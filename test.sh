@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the plug-in and its stand-ins from nothing and runs the tests.
+# Builds the plug-in and its stand-ins from nothing, starts the stand-in services and runs the tests.
 set -euo pipefail
 cd "$(dirname "$0")"
 source ./env.sh

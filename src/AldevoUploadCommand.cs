@@ -37,8 +37,9 @@ namespace ElleVel
             {
                 LoginViewGrid tempUpload = new PlatformViews.LoginViewGrid();
                 
-                // The handler is added to a static event on every unauthenticated run, so repeated
-                // logins can leave several subscriptions.
+                // The event is static: the handler is removed before it is added, so only one
+                // subscription stands however often the user is asked to log in.
+                PlatformViews.LoginViewGrid.OnValidation -= UserValidate_OnValidation;
                 PlatformViews.LoginViewGrid.OnValidation += UserValidate_OnValidation;
                 tempUpload.Show();
 

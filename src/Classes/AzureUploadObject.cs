@@ -14,7 +14,7 @@ namespace ElleVel.Classes
     /// </summary>
     public class AzureUploadObject : IDisposable
     {
-        internal string connectionString = "DefaultEndpointsProtocol=https;AccountName=<storage-account-name>;AccountKey=<storage-account-key>;EndpointSuffix=core.windows.net";
+        internal string connectionString = Environment.GetEnvironmentVariable("PRIVIVEL_STORAGE_CONNECTION") ?? "DefaultEndpointsProtocol=https;AccountName=<storage-account-name>;AccountKey=<storage-account-key>;EndpointSuffix=core.windows.net";
         private Stream stream;
         private BlockBlobClient blobClient;
         private long bytesRemaining = 0;

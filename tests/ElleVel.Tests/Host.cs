@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Eto.Forms;
+using Rhino;
+
+namespace ElleVel.Tests
+{
+    /// <summary>
+    /// The plug-in loaded once, as the host's launcher loads it, with the settings file in a test folder.
+    /// </summary>
+    static class Host
+    {
+        public static readonly string DataHome = Path.Combine(Path.GetTempPath(), "ellevel-tests-" + Guid.NewGuid().ToString("N"));
+        public static string SettingsFile => Path.Combine(DataHome, "PrivivelPlugin", "Data.dat");
+        public static readonly StringWriter Output = new StringWriter();
+
+        static Host()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
+            Console.SetOut(TextWriter.Synchronized(Output));
+            RhinoHost.Launcher.Load(typeof(PluginLoader).Assembly.Location);
+        }
+
+        /// <summary>Closes every window and signs out, so each test starts as a new Rhino session.</summary>
+        public static void Reset()
+        {
+            foreach (var window in Application.Instance.Windows.ToList()) window.Close();
+            AldevoUploadCommand.Authenticated = 0;
+            AldevoUploadCommand.jewellerymaster = null;
+            Output.GetStringBuilder().Clear();
+        }
+
+        /// <summary>Runs a command with the given lines typed at Rhino's command line.</summary>
+        public static void Run(string command, params string[] input)
+        {
+            Console.SetIn(new StringReader(string.Join("\n", input) + "\n"));
+            RhinoApp.RunScript(command, true);
+        }
+
+        public static T Window<T>() where T : Window => Application.Instance.Windows.OfType<T>().LastOrDefault();
+
+        public static IEnumerable<T> Find<T>(Container root) => root.Children.OfType<T>();
+
+        public static void Click(Container root, string text) => Find<Button>(root).First(b => b.Text == text).PerformClick();
+
+        public static PlatformViews.LoginViewGrid SignIn(string user = "jeweller", string password = "gold-ring-42", bool remember = true)
+        {
+            Run("PrivivelConnect");
+            var login = Window<PlatformViews.LoginViewGrid>();
+            Find<TextBox>(login).First().Text = user;
+            Find<PasswordBox>(login).First().Text = password;
+            Find<CheckBox>(login).First().Checked = remember;
+            Click(login, "Sign in");
+            return login;
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++) System.Threading.Thread.Sleep(50);
+        }
+    }
+}
