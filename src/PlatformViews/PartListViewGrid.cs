@@ -309,9 +309,9 @@ namespace ElleVel.PlatformViews {
                 ++i;
             }
 
-            // referenceField exists only after the summary form has been built; closing the window
-            // before that reaches this line with it still null.
-            XmlManager.GenerateXMLMeta(PartBoxes, filename, filename + ".3dm", Path.Combine(palDocDir, filename + ".xml"), referenceField.Text);
+            // referenceField exists only after the summary form has been built; before that no
+            // reference is passed, and the XML gets an empty one.
+            XmlManager.GenerateXMLMeta(PartBoxes, filename, filename + ".3dm", Path.Combine(palDocDir, filename + ".xml"), referenceField?.Text);
             // The zip is written into a separate folder, because CreateFromDirectory would fail or
             // include itself if the zip were written into the folder being packed.
             ZipFile.CreateFromDirectory(palDocDir, Path.Combine(zipDir, filename + ".zip"));

@@ -48,7 +48,7 @@ namespace RhinoHost
                         : new sd.Bitmap((int)args[0], (int)args[1]);
                     return null;
                 case "Create" when type == typeof(Icon.IHandler) && args[0] is Stream iconStream:
-                    using (var icon = new sd.Icon(iconStream)) image = icon.ToBitmap();
+                    using (var icon = new sd.Icon(Rewound(iconStream))) image = icon.ToBitmap();
                     return null;
                 case "get_Size" when image != null:
                     return new Size(image.Width, image.Height);
@@ -114,11 +114,18 @@ namespace RhinoHost
             method?.Invoke(callback, new object[] { widget, e });
         }
 
+        /// <summary>A stream just written is read from its start, as the WPF decoders read it.</summary>
+        static Stream Rewound(Stream stream)
+        {
+            if (stream.CanSeek) stream.Position = 0;
+            return stream;
+        }
+
         static sd.Bitmap Load(Stream stream)
         {
             using (var copy = new MemoryStream())
             {
-                stream.CopyTo(copy);
+                Rewound(stream).CopyTo(copy);
                 using (var loaded = sd.Image.FromStream(copy)) return new sd.Bitmap(loaded);
             }
         }

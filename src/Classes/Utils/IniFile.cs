@@ -29,9 +29,9 @@ namespace ElleVel.Classes.Utils
 
         public string Read(string key, string section = null)
         {
-            var RetVal = new StringBuilder(255);
-            // Values are read into a 255-character buffer, so longer values are cut short.
-            GetPrivateProfileString(section   ?? _exe, key, "", RetVal, 255, Path);
+            var RetVal = new StringBuilder(1024);
+            // Values are read into a 1024-character buffer, long enough for a protected password.
+            GetPrivateProfileString(section   ?? _exe, key, "", RetVal, 1024, Path);
             return RetVal.ToString() ?? string.Empty;
         }
         public void Write(string key, string value, string section = null)
