@@ -56,6 +56,30 @@ namespace ElleVel.Tests
             return login;
         }
 
+        /// <summary>Signs in and returns the part list window that opens.</summary>
+        public static PlatformViews.PartListViewGrid PartList()
+        {
+            Reset();
+            SignIn();
+            return Window<PlatformViews.PartListViewGrid>();
+        }
+
+        /// <summary>Adds a closed 10 x 10 x height box to the document and returns its number in the object table.</summary>
+        public static int AddBox(double height = 10, double z = 0)
+        {
+            var cube = RhinoHost.Launcher.ImportStl(Path.Combine(Root, "stubs", "RhinoHost", "cube.stl"));
+            var mesh = new Rhino.Geometry.Mesh();
+            foreach (var v in cube.Vertices) mesh.Vertices.Add(v.X, v.Y, z + v.Z * height / 10);
+            mesh.Faces.AddRange(cube.Faces);
+            RhinoDoc.ActiveDoc.Objects.AddMesh(mesh);
+            return RhinoDoc.ActiveDoc.Objects.FindByFilter(new Rhino.DocObjects.ObjectEnumeratorSettings()).Length - 1;
+        }
+
+        public static string Root => Path.GetFullPath(Path.Combine(typeof(Host).Assembly.Location, "../../../../../.."));
+
+        public static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+
         public static void WaitFor(Func<bool> condition)
         {
             for (var i = 0; i < 200 && !condition(); i++) System.Threading.Thread.Sleep(50);
