@@ -241,6 +241,7 @@ namespace ElleVel.Classes
                     AlloysCode = part.Alloys_Code,
                     Volume = part.Volume,
                     Price = part.Price,
+                    Quantity = part.QTY,
                     PrintFee = part.PrintFee,
                     Comment = part.Comment
                 });

@@ -852,7 +852,7 @@ namespace ElleVel.PlatformViews {
                     },
                 };
 
-                var CommentLabel = new TextAreaLimitedChars {
+                var CommentLabel = new UIClasses.TextAreaLimitedChars {
                     Text = "",
                     Style = "AldevoCommentTextArea"
                 };

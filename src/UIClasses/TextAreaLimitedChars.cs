@@ -22,9 +22,13 @@ namespace ElleVel.UIClasses
 
         private void TextAreaLimitedChars_TextInput(object sender, TextInputEventArgs e)
         {
-            // Keeps the first _maxLength characters; a negative limit makes Substring throw.
-            if (this.Text.Length> _maxLength)
+            // Keeps the first _maxLength characters and refuses input past them; a negative limit
+            // makes Substring throw.
+            if (this.Text.Length >= _maxLength)
+            {
                 this.Text = this.Text.Substring(0, _maxLength);
+                e.Cancel = true;
+            }
         }
 
         /// <summary>

@@ -82,8 +82,10 @@ namespace RhinoHost
             if (method.Name.StartsWith("set_") && args.Length == 1)
             {
                 var name = method.Name.Substring(4);
-                var changed = !Equals(Get(name, method.GetParameters()[0].ParameterType), args[0]);
-                values[name] = args[0];
+                var valueType = method.GetParameters()[0].ParameterType;
+                var value = args[0] ?? (valueType == typeof(string) ? "" : null);
+                var changed = !Equals(Get(name, valueType), value);
+                values[name] = value;
                 if (changed) Raise("On" + name + "Changed", EventArgs.Empty);
                 return null;
             }

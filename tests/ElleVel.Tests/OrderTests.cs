@@ -1,0 +1,169 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Azure.Storage.Blobs;
+using Eto;
+using Eto.Forms;
+using ElleVel.PlatformViews;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ElleVel.Tests
+{
+    public class OrderTests
+    {
+        static readonly string Orders = Environment.GetEnvironmentVariable("ORDERS_SERVICE_DATA");
+
+        /// <summary>A part list with a 10 mm cube in slot 0 and a 20 mm tall box in slot 3.</summary>
+        static PartListViewGrid PricedPartList()
+        {
+            var list = Host.PartList();
+            PartListTests.AddPart(list, 0, Host.AddBox());
+            PartListTests.AddPart(list, 3, Host.AddBox(20));
+            return list;
+        }
+
+        static void Menu(PartListViewGrid list, string text) =>
+            list.Menu.Items.Concat(new[] { list.Menu.QuitItem, list.Menu.AboutItem }).SelectMany(i => i is SubMenuItem s ? s.Items.AsEnumerable() : new[] { i })
+                .First(i => i.Text == text).PerformClick();
+
+        /// <summary>Types the text as a user would: each character raises TextInput, and is kept unless refused.</summary>
+        static void Type(TextControl box, string text)
+        {
+            var callback = (Control.ICallback)((ICallbackSource)box).Callback;
+            foreach (var c in text)
+            {
+                var e = new TextInputEventArgs(c.ToString());
+                callback.OnTextInput(box, e);
+                if (!e.Cancel) box.Text += c;
+            }
+        }
+
+        /// <summary>Answers the order confirmation with the given button when it is shown.</summary>
+        static void Answer(string button)
+        {
+            EventHandler<WidgetCreatedEventArgs> answer = null;
+            answer = (s, e) =>
+            {
+                if (!(e.Instance is ConfirmSendOrderModal modal)) return;
+                Platform.Instance.WidgetCreated -= answer;
+                modal.Shown += (_, __) => Host.Click(modal, button);
+            };
+            Platform.Instance.WidgetCreated += answer;
+        }
+
+        static JObject LastOrder(DateTime since)
+        {
+            var file = new DirectoryInfo(Orders).GetFiles().Where(f => f.LastWriteTimeUtc >= since).OrderBy(f => f.LastWriteTimeUtc).LastOrDefault();
+            return file == null ? null : JObject.Parse(File.ReadAllText(file.FullName));
+        }
+
+        static string[] LocalZip(JObject order) =>
+            ZipFile.OpenRead(Path.Combine(Path.GetTempPath() + "CyleriaZipDir", (string)order["zipName"])).Entries.Select(e => e.Name).ToArray();
+
+        [Fact]
+        public void SummaryShowsEachPricedPartWithItsCommentAndTheTotals()
+        {
+            var list = PricedPartList();
+
+            Menu(list, "Place Order");
+
+            var labels = Host.Find<Label>(list).Select(l => l.Text).ToList();
+            Assert.Equal(2, labels.Count(t => t == "Sub Total"));
+            Assert.Contains("$" + 1472.5, labels);
+            Assert.Contains("$" + 2945, labels);
+            var alloy = Math.Round(1472.5 + 2945, 2);
+            var print = list.PartBoxes.Sum(p => Math.Round(p.PrintFee, 2));
+            Assert.Equal("$" + alloy, labels[labels.IndexOf("Total Alloy Price") + 1]);
+            Assert.Equal("$" + print, labels[labels.IndexOf("Total Print Fee") + 1]);
+            Assert.Equal("$" + (print + alloy), labels[labels.IndexOf("Order Total (AUD)") + 1]);
+            var comment = Host.Find<UIClasses.TextAreaLimitedChars>(list).First();
+            Type(comment, "A comment that runs past twenty characters");
+            Assert.Equal("A comment that runs ", comment.Text);
+            Assert.Equal(comment.Text, list.PartBoxes[0].Comment);
+            Assert.Single(Host.Find<TextBox>(list), b => b.Style == "AldevoReferenceInput");
+        }
+
+        [Fact]
+        public void ConfirmedOrderIsUploadedAndRecorded()
+        {
+            var since = DateTime.UtcNow.AddSeconds(-1);
+            var list = PricedPartList();
+            Menu(list, "Place Order");
+            Host.Find<TextBox>(list).First(b => b.Style == "AldevoReferenceInput").Text = "REF-42";
+            Type(Host.Find<UIClasses.TextAreaLimitedChars>(list).First(), "Polish");
+            Answer("Yes, Confirm");
+
+            Host.Click(list, "Place Order");
+
+            var upload = Host.Window<UploadViewGrid>();
+            var close = Host.Find<Button>(upload).First(b => b.Text == "Close");
+            Host.WaitFor(() => close.Enabled);
+            Assert.True(close.Enabled);
+            Assert.Contains(Host.Find<Label>(upload), l => l.Text == "Your quote request has now been submitted.");
+            var order = LastOrder(since);
+            Assert.Equal("False", (string)order["wasCancelled"]);
+            Assert.Equal("jeweller", (string)order["user"]);
+            var parts = JArray.Parse((string)order["entity"]);
+            Assert.Equal(new[] { "AU18Y", "AU18Y" }, parts.Select(p => (string)p["AlloysCode"]));
+            Assert.Equal(new[] { 1000.0, 2000.0 }, parts.Select(p => (double)p["Volume"]));
+            Assert.Equal(new[] { 1, 1 }, parts.Select(p => (int)p["Quantity"]));
+
+            var blob = new BlobServiceClient(Environment.GetEnvironmentVariable("PRIVIVEL_STORAGE_CONNECTION"))
+                .GetBlobContainerClient("rhinofiles").GetBlobClient((string)order["zipName"]);
+            var cad = (string)order["CADNumber"];
+            using (var zip = new ZipArchive(blob.DownloadContent().Value.Content.ToStream()))
+            {
+                var names = zip.Entries.Select(e => e.Name).OrderBy(n => n).ToArray();
+                Assert.Contains(cad + ".3dm", names);
+                Assert.Equal(new[] { cad + "_part0.stl", cad + "_part3.stl" }, names.Where(n => n.EndsWith(".stl")));
+                Assert.Equal(new[] { cad + "_part0.jpg", cad + "_part3.jpg" }, names.Where(n => n.EndsWith(".jpg")));
+                var xml = new StreamReader(zip.GetEntry(cad + ".xml").Open()).ReadToEnd();
+                Assert.Contains("<ReferenceNumber>REF-42</ReferenceNumber>", xml);
+                Assert.Contains("<Comment>Polish</Comment>", xml);
+            }
+
+            Host.Click(upload, "Copy Order Number");
+            Assert.Equal(cad.Split('_').Last(), Clipboard.Instance.Text);
+        }
+
+        [Theory]
+        [InlineData("No")]
+        [InlineData("Cancel Order")]
+        [InlineData("Close")]
+        [InlineData("Quit")]
+        public void OrderLeftUnconfirmedIsSentAsCancelled(string how)
+        {
+            var since = DateTime.UtcNow.AddSeconds(-1);
+            var list = PricedPartList();
+            if (how == "Close") list.Close();
+            else if (how == "Quit") Menu(list, "Quit");
+            else
+            {
+                Menu(list, "Place Order");
+                Answer("No, Cancel");
+                Host.Click(list, how == "No" ? "Place Order" : how);
+            }
+
+            Assert.DoesNotContain(list, Application.Instance.Windows);
+            Assert.Null(Host.Window<UploadViewGrid>());
+            var order = LastOrder(since);
+            Assert.Equal("True", (string)order["wasCancelled"]);
+            var files = LocalZip(order);
+            Assert.Contains(files, f => f.EndsWith(".xml"));
+            Assert.Equal(2, files.Count(f => f.EndsWith(".jpg")));
+            Assert.DoesNotContain(files, f => f.EndsWith(".3dm") || f.EndsWith(".stl"));
+        }
+
+        [Fact]
+        public void AboutOpensItsDialog()
+        {
+            var list = Host.PartList();
+
+            Menu(list, "About");
+
+            Assert.Contains("[window shown] Dialog", Host.Output.ToString());
+        }
+    }
+}
