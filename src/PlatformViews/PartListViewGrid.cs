@@ -397,7 +397,8 @@ namespace ElleVel.PlatformViews {
                         Items = {
                           new ButtonMenuItem {
                             Text = "Support Normal",
-                            ToolTip = "Create Supports perpindicular to the Mesh."
+                            ToolTip = "Create Supports perpindicular to the Mesh.",
+                            Command = new Command((sender, e) => ToolForms.SupportNormal.Support_Normal()),
                           },
                           new ButtonMenuItem {
                             Text = "Straight Normal",

@@ -31,7 +31,7 @@ namespace Rhino.Display
 
         public void Redraw()
         {
-            foreach (var conduit in DisplayConduit.Enabled_.ToArray())
+            foreach (var conduit in DisplayConduit.EnabledConduits.ToArray())
             {
                 var pipeline = new DisplayPipeline { Viewport = views[0].ActiveViewport };
                 conduit.CalculateBoundingBox(new CalculateBoundingBoxEventArgs(pipeline));
@@ -91,12 +91,12 @@ namespace Rhino.Display
 
     public abstract class DisplayConduit
     {
-        internal static readonly List<DisplayConduit> Enabled_ = new List<DisplayConduit>();
+        internal static readonly List<DisplayConduit> EnabledConduits = new List<DisplayConduit>();
 
         public bool Enabled
         {
-            get => Enabled_.Contains(this);
-            set { Enabled_.Remove(this); if (value) Enabled_.Add(this); }
+            get => EnabledConduits.Contains(this);
+            set { EnabledConduits.Remove(this); if (value) EnabledConduits.Add(this); }
         }
 
         protected internal virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }

@@ -77,6 +77,10 @@ namespace ElleVel.Tests
 
         public static string Root => Path.GetFullPath(Path.Combine(typeof(Host).Assembly.Location, "../../../../../.."));
 
+        public static void Menu(Window window, string text) =>
+            window.Menu.Items.Concat(new[] { window.Menu.QuitItem, window.Menu.AboutItem }).SelectMany(i => i is SubMenuItem s ? s.Items.AsEnumerable() : new[] { i })
+                .First(i => i.Text == text).PerformClick();
+
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
 

@@ -24,10 +24,6 @@ namespace ElleVel.Tests
             return list;
         }
 
-        static void Menu(PartListViewGrid list, string text) =>
-            list.Menu.Items.Concat(new[] { list.Menu.QuitItem, list.Menu.AboutItem }).SelectMany(i => i is SubMenuItem s ? s.Items.AsEnumerable() : new[] { i })
-                .First(i => i.Text == text).PerformClick();
-
         /// <summary>Types the text as a user would: each character raises TextInput, and is kept unless refused.</summary>
         static void Type(TextControl box, string text)
         {
@@ -67,7 +63,7 @@ namespace ElleVel.Tests
         {
             var list = PricedPartList();
 
-            Menu(list, "Place Order");
+            Host.Menu(list, "Place Order");
 
             var labels = Host.Find<Label>(list).Select(l => l.Text).ToList();
             Assert.Equal(2, labels.Count(t => t == "Sub Total"));
@@ -90,7 +86,7 @@ namespace ElleVel.Tests
         {
             var since = DateTime.UtcNow.AddSeconds(-1);
             var list = PricedPartList();
-            Menu(list, "Place Order");
+            Host.Menu(list, "Place Order");
             Host.Find<TextBox>(list).First(b => b.Style == "AldevoReferenceInput").Text = "REF-42";
             Type(Host.Find<UIClasses.TextAreaLimitedChars>(list).First(), "Polish");
             Answer("Yes, Confirm");
@@ -138,10 +134,10 @@ namespace ElleVel.Tests
             var since = DateTime.UtcNow.AddSeconds(-1);
             var list = PricedPartList();
             if (how == "Close") list.Close();
-            else if (how == "Quit") Menu(list, "Quit");
+            else if (how == "Quit") Host.Menu(list, "Quit");
             else
             {
-                Menu(list, "Place Order");
+                Host.Menu(list, "Place Order");
                 Answer("No, Cancel");
                 Host.Click(list, how == "No" ? "Place Order" : how);
             }
@@ -161,7 +157,7 @@ namespace ElleVel.Tests
         {
             var list = Host.PartList();
 
-            Menu(list, "About");
+            Host.Menu(list, "About");
 
             Assert.Contains("[window shown] Dialog", Host.Output.ToString());
         }
