@@ -26,7 +26,7 @@ namespace Rhino.Input
             var line = Prompt(prompt);
             var table = RhinoDoc.ActiveDoc.Objects.All;
             return line?.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(int.Parse).Where(i => i >= 0 && i < table.Count).Select(i => new ObjRef(table[i])).ToArray();
+                .Select(s => int.TryParse(s, out var i) ? i : -1).Where(i => i >= 0 && i < table.Count).Select(i => new ObjRef(table[i])).ToArray();
         }
 
         public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef rhObject)
@@ -85,7 +85,12 @@ namespace Rhino.Input.Custom
                 result = Result.Cancel;
                 return GetResult.Cancel;
             }
-            var xyz = line.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            var xyz = line.Split(',').Select(s => double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : double.NaN).ToArray();
+            if (xyz.Length != 3 || xyz.Any(double.IsNaN))
+            {
+                result = Result.Cancel;
+                return GetResult.Cancel;
+            }
             point = new Point3d(xyz[0], xyz[1], xyz[2]);
             if (constraint != null) point = constraint.ClosestMeshPoint(point, 0).Point;
             DynamicDraw?.Invoke(this, new GetPointDrawEventArgs(point));

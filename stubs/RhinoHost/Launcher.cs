@@ -23,7 +23,14 @@ namespace RhinoHost
             Console.WriteLine("Command:");
             string line;
             while ((line = Console.ReadLine()) != null)
-                if (line.Trim().Length > 0) RhinoApp.RunScript(line, true);
+                try
+                {
+                    if (line.Trim().Length > 0) RhinoApp.RunScript(line, true);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("Command failed: " + e);
+                }
         }
 
         /// <summary>Makes the Eto application, loads the plug-in assembly, calls its PlugIn's OnLoad and creates its commands.</summary>
