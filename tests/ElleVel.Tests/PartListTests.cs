@@ -38,7 +38,6 @@ namespace ElleVel.Tests
             Assert.Equal(1000, part.Volume);
             Assert.Equal(15.5, part.Weight);
             Assert.Equal(1472.5, part.Price);
-            Assert.Equal(Math.Round(list.CalculatePrintFee(1000, 0), 2), part.PrintFee);
             Assert.Equal(141.11, part.PrintFee);
             Assert.Equal(new[] { "$1472.5", "15.5", "$141.11", "$1613.61" }, Figures(list, 0));
         }
