@@ -40,10 +40,16 @@ namespace ElleVel.ToolForms
                     e.Display.DrawMeshWires(mesh, System.Drawing.Color.AntiqueWhite);
                 }
             }
-            // ConduitCurveList is never drawn here, only the single ConduitCurve.
             if (ConduitCurve != null)
             {
                 e.Display.DrawCurve(ConduitCurve, System.Drawing.Color.AntiqueWhite);
+            }
+            if (ConduitCurveList != null)
+            {
+                foreach (Curve curve in ConduitCurveList)
+                {
+                    e.Display.DrawCurve(curve, System.Drawing.Color.AntiqueWhite);
+                }
             }
         }
     }
