@@ -49,7 +49,7 @@ namespace ElleVel.PlatformViews
                     // seconds so the picture changes no faster than that.
                     downloadImageTask = Task.Run(() => { return client.GetRandomImageForScreen(ApplicableScreen.Upload); });
                 }
-                while (!azureUploadObject.cancelled && !azureUploadObject.uploadFinished)
+                while (!azureUploadObject.uploadFinished)
                 {
                     long progressSoFar = await Task.Run(() => azureUploadObject.UploadNextBlock());
                     if(!azureUploadObject.cancelled)
@@ -70,7 +70,7 @@ namespace ElleVel.PlatformViews
                         }
                     }
                 }
-                // The staged blocks are committed even when the loop ended through cancellation.
+                // The staged blocks are committed, for a cancelled order too.
                 azureUploadObject.FinishUpload();
                 if (!azureUploadObject.cancelled)
                 {

@@ -55,8 +55,14 @@ namespace ElleVel.Tests
             return file == null ? null : JObject.Parse(File.ReadAllText(file.FullName));
         }
 
-        static string[] LocalZip(JObject order) =>
-            ZipFile.OpenRead(Path.Combine(Path.GetTempPath() + "CyleriaZipDir", (string)order["zipName"])).Entries.Select(e => e.Name).ToArray();
+        /// <summary>The order's zip as blob storage holds it, once its upload has committed.</summary>
+        static ZipArchive UploadedZip(JObject order)
+        {
+            var blob = new BlobServiceClient(Environment.GetEnvironmentVariable("PRIVIVEL_STORAGE_CONNECTION"))
+                .GetBlobContainerClient("rhinofiles").GetBlobClient((string)order["zipName"]);
+            Host.WaitFor(() => blob.Exists().Value);
+            return new ZipArchive(blob.DownloadContent().Value.Content.ToStream());
+        }
 
         [Fact]
         public void SummaryShowsEachPricedPartWithItsCommentAndTheTotals()
@@ -106,10 +112,8 @@ namespace ElleVel.Tests
             Assert.Equal(new[] { 1000.0, 2000.0 }, parts.Select(p => (double)p["Volume"]));
             Assert.Equal(new[] { 1, 1 }, parts.Select(p => (int)p["Quantity"]));
 
-            var blob = new BlobServiceClient(Environment.GetEnvironmentVariable("PRIVIVEL_STORAGE_CONNECTION"))
-                .GetBlobContainerClient("rhinofiles").GetBlobClient((string)order["zipName"]);
             var cad = (string)order["CADNumber"];
-            using (var zip = new ZipArchive(blob.DownloadContent().Value.Content.ToStream()))
+            using (var zip = UploadedZip(order))
             {
                 var names = zip.Entries.Select(e => e.Name).OrderBy(n => n).ToArray();
                 Assert.Contains(cad + ".3dm", names);
@@ -146,7 +150,7 @@ namespace ElleVel.Tests
             Assert.Null(Host.Window<UploadViewGrid>());
             var order = LastOrder(since);
             Assert.Equal("True", (string)order["wasCancelled"]);
-            var files = LocalZip(order);
+            var files = UploadedZip(order).Entries.Select(e => e.Name).ToArray();
             Assert.Contains(files, f => f.EndsWith(".xml"));
             Assert.Equal(2, files.Count(f => f.EndsWith(".jpg")));
             Assert.DoesNotContain(files, f => f.EndsWith(".3dm") || f.EndsWith(".stl"));
