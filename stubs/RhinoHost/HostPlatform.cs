@@ -1,6 +1,7 @@
 // Stand-in for the Eto platform that Rhino provides (no Eto platform that runs here is served):
 // every handler is a proxy that keeps its property values and raises the widget callbacks a real
-// platform raises; images are System.Drawing images.
+// platform raises; images are System.Drawing images. A shown window is printed at the launcher's
+// prompt, and a modal dialog takes the prompt's lines until it closes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,8 +62,9 @@ namespace RhinoHost
                     return null;
                 case "Show":
                 case "ShowModal":
-                    Console.WriteLine($"[window shown] {Widget.GetType().Name}: {Get("Title")}");
+                    Launcher.Print((Window)Widget, "window shown");
                     Raise("OnShown", EventArgs.Empty);
+                    if (method.Name == "ShowModal") Launcher.Prompt(() => Application.Instance.Windows.Contains(Widget));
                     return null;
                 case "Close":
                     var closing = new System.ComponentModel.CancelEventArgs();
