@@ -109,17 +109,23 @@ namespace RhinoHost
             else if (text != null && part is DropDown drop) drop.SelectedIndex = drop.DataStore.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(text);
             else if (text != null && part is TextControl box && !(part is Button || part is LinkButton || part is CheckBox))
             {
-                var callback = (Control.ICallback)((ICallbackSource)box).Callback;
                 box.Text = "";
-                foreach (var c in text)
-                {
-                    var e = new TextInputEventArgs(c.ToString());
-                    callback.OnTextInput(box, e);
-                    if (!e.Cancel) box.Text += c;
-                }
-                callback.OnLostFocus(box, EventArgs.Empty);
+                Type(box, text);
+                ((Control.ICallback)((ICallbackSource)box).Callback).OnLostFocus(box, EventArgs.Empty);
             }
             else Console.WriteLine("Type n to click item n, n=text to fill or pick it, close or show.");
+        }
+
+        /// <summary>Types the text as a user would: each character raises TextInput, and is kept unless refused.</summary>
+        public static void Type(TextControl box, string text)
+        {
+            var callback = (Control.ICallback)((ICallbackSource)box).Callback;
+            foreach (var c in text)
+            {
+                var e = new TextInputEventArgs(c.ToString());
+                callback.OnTextInput(box, e);
+                if (!e.Cancel) box.Text += c;
+            }
         }
 
         /// <summary>Makes the Eto application, loads the plug-in assembly, calls its PlugIn's OnLoad and creates its commands.</summary>

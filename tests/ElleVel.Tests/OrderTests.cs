@@ -24,18 +24,6 @@ namespace ElleVel.Tests
             return list;
         }
 
-        /// <summary>Types the text as a user would: each character raises TextInput, and is kept unless refused.</summary>
-        static void Type(TextControl box, string text)
-        {
-            var callback = (Control.ICallback)((ICallbackSource)box).Callback;
-            foreach (var c in text)
-            {
-                var e = new TextInputEventArgs(c.ToString());
-                callback.OnTextInput(box, e);
-                if (!e.Cancel) box.Text += c;
-            }
-        }
-
         /// <summary>Answers the order confirmation with the given button when it is shown.</summary>
         static void Answer(string button)
         {
@@ -81,7 +69,7 @@ namespace ElleVel.Tests
             Assert.Equal("$" + print, labels[labels.IndexOf("Total Print Fee") + 1]);
             Assert.Equal("$" + (print + alloy), labels[labels.IndexOf("Order Total (AUD)") + 1]);
             var comment = Host.Find<UIClasses.TextAreaLimitedChars>(list).First();
-            Type(comment, "A comment that runs past twenty characters");
+            RhinoHost.Launcher.Type(comment, "A comment that runs past twenty characters");
             Assert.Equal("A comment that runs ", comment.Text);
             Assert.Equal(comment.Text, list.PartBoxes[0].Comment);
             Assert.Single(Host.Find<TextBox>(list), b => b.Style == "AldevoReferenceInput");
@@ -94,7 +82,7 @@ namespace ElleVel.Tests
             var list = PricedPartList();
             Host.Menu(list, "Place Order");
             Host.Find<TextBox>(list).First(b => b.Style == "AldevoReferenceInput").Text = "REF-42";
-            Type(Host.Find<UIClasses.TextAreaLimitedChars>(list).First(), "Polish");
+            RhinoHost.Launcher.Type(Host.Find<UIClasses.TextAreaLimitedChars>(list).First(), "Polish");
             Answer("Yes, Confirm");
 
             Host.Click(list, "Place Order");
