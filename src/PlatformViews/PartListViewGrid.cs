@@ -85,6 +85,7 @@ namespace ElleVel.PlatformViews {
             // A newly added part always has a quantity of at least 1, but a quantity the user
             // already entered is kept.
             PartBoxes[loopIndex].QTY = PartBoxes[loopIndex].QTY <= 0 ? 1 : PartBoxes[loopIndex].QTY;
+            quantityButtons[loopIndex].Value = PartBoxes[loopIndex].QTY;
             quantityButtons[loopIndex].Enabled = true;
 
             SelectionChanged(sender, loopIndex);

@@ -34,6 +34,7 @@ namespace ElleVel.Tests
             Assert.Same(part.PartImage, Host.Field<ImageView[]>(list, "PartThumbnails")[0].Image);
             Assert.Equal(new Eto.Drawing.Size(600, 600), part.PartImage.Size);
             Assert.Equal(1, part.QTY);
+            Assert.Equal(1, Quantity(list, 0).Value);
             Assert.Equal("AU18Y", part.Alloys_Code);
             Assert.Equal(1000, part.Volume);
             Assert.Equal(15.5, part.Weight);
