@@ -10,8 +10,8 @@ using System.Net;
 namespace ElleVel.Classes
 {
     /// <summary>
-    /// The controls are static, so every UserValidate instance shares one set and their entered
-    /// values.
+    /// The fields and labels are static, so every UserValidate instance shares one set and their
+    /// entered values; the Submit button is each form's own.
     /// </summary>
     public class UserValidate : Form
     {
@@ -21,7 +21,7 @@ namespace ElleVel.Classes
         public static TextBox UsernameTextbox = new TextBox();
         public static Label Passwordlabel = new Label { Text = "Password", Size = ConstructionSizeLabels };
         public static PasswordBox PasswordTextbox = new PasswordBox();
-        public static Button SubmitButton = new Button { Text = "Submit", Size = ConstructionSizeLabels } ;
+        public Button SubmitButton = new Button { Text = "Submit", Size = ConstructionSizeLabels } ;
         public ImageView BrandingView = new ImageView();
 
 
@@ -63,8 +63,7 @@ namespace ElleVel.Classes
             Passwordlabel.Text = "Password";
             Passwordlabel.Size = ConstructionSizeLabels;
             PasswordTextbox.Size = ConstructionSizeControls;
-            // Because SubmitButton is static, each new form adds another Click handler and one
-            // click then runs one login per form created.
+            // SubmitButton is this form's own, so one click runs one login.
             SubmitButton.Click += (sender, e) => SubmitClicked(sender);
 
             DynamicLayout dynamicLayout = new DynamicLayout();
@@ -179,9 +178,9 @@ namespace ElleVel.Classes
 
         protected override void OnClosed(EventArgs e)
         {
-            // Closing the window by any route marks the command as authenticated, even if login
-            // never succeeded.
-            AldevoUploadCommand.Authenticated = (int)ResultCode.SuccessLogin;
+            // Closing the window marks the command as authenticated only after a successful login.
+            if (_authenticationResult == (int)ResultCode.SuccessLogin)
+                AldevoUploadCommand.Authenticated = (int)ResultCode.SuccessLogin;
             base.OnClosed(e);
         }
     }

@@ -115,11 +115,12 @@ namespace ElleVel.PlatformViews
                         request
                     );
 
-                // Saved values are trimmed, so leading or trailing spaces are not kept.
+                // The saved user name is trimmed; the password is saved as it was typed, so the
+                // remembered login is the one that succeeded.
                 if (remeberMeCheckbox.Checked == true)
                 {
                     SettingsManager.INI_FILE.Write("username", UsernameTextbox.Text.Trim());
-                    SettingsManager.INI_FILE.Write("password", ProtectStoredPassword(PasswordTextbox.Text.Trim()));
+                    SettingsManager.INI_FILE.Write("password", ProtectStoredPassword(PasswordTextbox.Text));
                 }
                 else
                 {
@@ -128,7 +129,8 @@ namespace ElleVel.PlatformViews
                 }
 
                 // Listeners are notified only after the jewellery master is loaded and the
-                // credentials are stored or removed.
+                // credentials are stored or removed, and they read the result as success.
+                _authenticationResult = 1;
                 OnValidation?.Invoke(this, EventArgs.Empty);
                 return 1;
             }
@@ -185,8 +187,9 @@ namespace ElleVel.PlatformViews
 
         protected override void OnClosed(EventArgs e)
         {
-            // Runs on every close, whatever the login result was.
-            AldevoUploadCommand.Authenticated = 1;
+            // Runs on every close; only a successful login marks the command as signed in.
+            if (_authenticationResult == 1)
+                AldevoUploadCommand.Authenticated = 1;
             base.OnClosed(e);
         }
         private void ChangeLoginImage(Task<Image> antecedent)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Eto.Forms;
+using ElleVel.Classes;
 using ElleVel.PlatformViews;
 using Xunit;
 
@@ -53,7 +54,7 @@ namespace ElleVel.Tests
         }
 
         [Fact]
-        public void UnreachableServiceClosesTheWindowThenAsksForLoginAgain()
+        public void UnreachableServiceOrClosingTheWindowAsksForLoginAgain()
         {
             Host.Reset();
             var field = typeof(PluginLoader).Assembly.GetType("ElleVel.SettingsManager").GetField("REST_SERVICE_LOGIN_URL", BindingFlags.Static | BindingFlags.NonPublic);
@@ -72,12 +73,30 @@ namespace ElleVel.Tests
             var ordersBefore = Directory.GetFiles(Orders).Length;
 
             Host.Run("PrivivelConnect");
-            Assert.Contains("Unknown User or Network Error", Host.Output.ToString());
+            Host.Window<LoginViewGrid>().Close();
+            Assert.Equal(0, AldevoUploadCommand.Authenticated);
 
             Host.SignIn();
+            Assert.DoesNotContain("Unknown User or Network Error", Host.Output.ToString());
             Assert.Equal(1, Application.Instance.Windows.OfType<PartListViewGrid>().Count());
             Assert.Single(Host.Output.ToString().Split('\n'), l => l.Contains("[window shown] PartListViewGrid"));
             Assert.Equal(ordersBefore, Directory.GetFiles(Orders).Length);
+        }
+
+        [Fact]
+        public void OlderLoginWindowRunsOneLoginPerClickAndClosingItSignsNoOneIn()
+        {
+            Host.Reset();
+            new UserValidate();
+            var form = new UserValidate();
+            UserValidate.UsernameTextbox.Text = "jeweller";
+            UserValidate.PasswordTextbox.Text = "wrong";
+
+            Host.Click(form, "Submit");
+            form.Close();
+
+            Assert.Single(Host.Output.ToString().Split('\n'), l => l.Contains("Invalid username or password"));
+            Assert.Equal(0, AldevoUploadCommand.Authenticated);
         }
 
         [Fact]
