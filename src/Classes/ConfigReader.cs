@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using BelvoLin.JewelleryMasterModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Media.Media3D;
@@ -31,9 +32,11 @@ namespace ElleVel.Classes
             AlloyCode = jewellerymaster.AlloysList?.Select(x => x.AlloyNumber).ToList();
             SG = jewellerymaster.AlloysList?.Select(x => x.SG).ToList();
             AlloysList = jewellerymaster.AlloysList;
-            AlloyPrice = jewellerymaster.AlloysList?.Select(x => Convert.ToDouble(x.Price)).ToList();
-            // PartTypeCode is never assigned here and keeps whatever value it held before.
-            PartType = jewellerymaster.PositionList?.Select(x => x.Description).ToList();
+            // Prices are read with a decimal point whatever the culture; a missing or empty price
+            // reads as 0.
+            AlloyPrice = jewellerymaster.AlloysList?.Select(x => string.IsNullOrEmpty(x.Price) ? 0 : Convert.ToDouble(x.Price, CultureInfo.InvariantCulture)).ToList();
+            PartType = jewellerymaster.MainPartTypeList?.Select(x => x.Description).ToList();
+            PartTypeCode = jewellerymaster.MainPartTypeList?.Select(x => x.ProductTypeID).ToList();
             return jewellerymaster;
         }
 

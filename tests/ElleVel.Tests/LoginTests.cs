@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Eto.Forms;
+using BelvoLin.JewelleryMasterModels;
 using ElleVel.Classes;
 using ElleVel.PlatformViews;
 using Xunit;
@@ -97,6 +99,21 @@ namespace ElleVel.Tests
 
             Assert.Single(Host.Output.ToString().Split('\n'), l => l.Contains("Invalid username or password"));
             Assert.Equal(0, AldevoUploadCommand.Authenticated);
+        }
+
+        [Fact]
+        public void ReferenceDataTakesPartTypesFromTheMainPartTypesAndAnEmptyPriceAsZero()
+        {
+            ConfigReader.GetJewelleryMaster(new JewelleryMaster
+            {
+                AlloysList = new List<Alloy> { new Alloy { Price = "95" }, new Alloy { Price = "" } },
+                MainPartTypeList = new List<MainPartTypeList> { new MainPartTypeList { Description = "Ring", ProductTypeID = "JR" } },
+                PositionList = new List<PositionList> { new PositionList { Description = "Shank" } },
+            });
+
+            Assert.Equal(new[] { 95.0, 0 }, ConfigReader.AlloyPrice);
+            Assert.Equal(new[] { "Ring" }, ConfigReader.PartType);
+            Assert.Equal(new[] { "JR" }, ConfigReader.PartTypeCode);
         }
 
         [Fact]
