@@ -34,9 +34,8 @@ namespace ElleVel.Classes
                 writer.WriteElementString("AzureContainer", "rhinofiles");
                 writer.WriteElementString("MasterFile", MasterFile);
                 writer.WriteElementString("ReferenceNumber", referenceNumber ?? string.Empty);
-                // The local time uses the current culture's date separator, so the "/" may come
-                // out as another character.
-                writer.WriteElementString("TimeStamp", DateTime.Now.ToString("dd/MM/yyyy HH:mm"));
+                // The local time is written with "/" as the date separator whatever the culture.
+                writer.WriteElementString("TimeStamp", DateTime.Now.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture));
                 writer.WriteStartElement("Parts");
 
 
@@ -58,12 +57,11 @@ namespace ElleVel.Classes
                         writer.WriteElementString("ItemNumber", part.Alloys_Code ?? string.Empty);
                         writer.WriteElementString("MeshFile", part.MeshFile ?? string.Empty);
                         writer.WriteElementString("ImageFile", part.ImageFile ?? string.Empty);
-                        // Numbers other than PrintFee are written with the current culture, so
-                        // decimals may use commas. The null fallbacks never apply, since ToString
-                        // on a number does not return null.
+                        // Numbers are written with a decimal point whatever the culture. The null
+                        // fallbacks never apply, since ToString on a number does not return null.
                         writer.WriteElementString("QTY", part.QTY.ToString() ?? "0");
-                        writer.WriteElementString("Volume", part.Volume.ToString() ?? string.Empty);
-                        writer.WriteElementString("Price", part.Price.ToString()   ?? string.Empty);
+                        writer.WriteElementString("Volume", part.Volume.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
+                        writer.WriteElementString("Price", part.Price.ToString(CultureInfo.InvariantCulture)   ?? string.Empty);
                         writer.WriteElementString("PrintFee", part.PrintFee.ToString(CultureInfo.InvariantCulture));
 
                         writer.WriteStartElement("BoundingBox");
@@ -73,9 +71,9 @@ namespace ElleVel.Classes
                         Rhino.Geometry.Vector3d dims = part.BoundingBox.Max - part.BoundingBox.Min;
 
                         
-                        writer.WriteElementString("X", dims.X.ToString());
-                        writer.WriteElementString("Y", dims.Y.ToString());
-                        writer.WriteElementString("Z", dims.Z.ToString());
+                        writer.WriteElementString("X", dims.X.ToString(CultureInfo.InvariantCulture));
+                        writer.WriteElementString("Y", dims.Y.ToString(CultureInfo.InvariantCulture));
+                        writer.WriteElementString("Z", dims.Z.ToString(CultureInfo.InvariantCulture));
                         writer.WriteEndElement();
 
 

@@ -140,8 +140,8 @@ namespace ElleVel.PlatformViews {
         /// </summary>
         public static double GetPrice(int index, string Alloys_Code, double Volume, double price, out double weight) {
             // FirstOrDefault returns null when no alloy has this code, and the .SG access then
-            // throws; SG must be a string that Double.Parse accepts under the current culture.
-            var SG = Double.Parse(ConfigReader.AlloysList.Where(x => x.AlloyNumber == Alloys_Code).FirstOrDefault().SG);
+            // throws; SG must be a string that Double.Parse accepts, with a decimal point.
+            var SG = Double.Parse(ConfigReader.AlloysList.Where(x => x.AlloyNumber == Alloys_Code).FirstOrDefault().SG, System.Globalization.CultureInfo.InvariantCulture);
             var Mass = Math.Round((Volume * SG) * 0.001, 3);
             var _price = Mass * price;
             // weight per part.
@@ -218,10 +218,13 @@ namespace ElleVel.PlatformViews {
 
         /// <summary>
         /// Resets the slot's prices and quantity, and the Alloys_Code set to null hides the slot in
-        /// the quotation. RhinoObjects, PartMesh and PartImage stay set, so the slot's image and
-        /// meshes are still written on upload.
+        /// the quotation. RhinoObjects, PartMesh and PartImage are cleared, so the slot is empty
+        /// again and nothing of it is written on upload.
         /// </summary>
         private void PartRemoval(int i) {
+            PartBoxes[i].RhinoObjects = null;
+            PartBoxes[i].PartMesh = null;
+            PartBoxes[i].PartImage = null;
             PartBoxes[i].QTY = 1;
             quantityButtons[i].Value = 1;
             PartBoxes[i].Alloys_Code = null;
@@ -457,7 +460,7 @@ namespace ElleVel.PlatformViews {
                 PartThumbnails[i] = tableImage;
 
                 var stackLayout = new StackLayout {
-                    BackgroundColor = BackgroundColor = UIColors.CyleriaWhite,
+                    BackgroundColor = UIColors.CyleriaWhite,
                     HorizontalContentAlignment = HorizontalAlignment.Left,
                     Spacing = 10,
                 };

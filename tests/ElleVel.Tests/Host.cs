@@ -84,6 +84,13 @@ namespace ElleVel.Tests
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
 
+        public static void InCulture(string name, Action action)
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(name);
+            try { action(); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        }
+
         public static void WaitFor(Func<bool> condition)
         {
             for (var i = 0; i < 200 && !condition(); i++) System.Threading.Thread.Sleep(50);

@@ -61,6 +61,18 @@ namespace ElleVel.Tests
         }
 
         [Fact]
+        public void PricesReadTheReferenceDataWithADecimalPointUnderACommaCulture()
+        {
+            var list = Host.PartList();
+            AddPart(list, 0, Host.AddBox());
+
+            Host.InCulture("de-DE", () => list.AlloyDropDowns[0].SelectedIndex = 0);
+
+            Assert.Equal(10.4, list.PartBoxes[0].Weight);
+            Assert.Equal(15.6, list.PartBoxes[0].Price);
+        }
+
+        [Fact]
         public void TwoSlotsKeepTheirOwnMeshesAndFigures()
         {
             var list = Host.PartList();
@@ -93,7 +105,9 @@ namespace ElleVel.Tests
             AddPart(list, 0, Host.AddBox());
 
             Host.Find<IndexedButton>(list).First(b => b.Text == "Remove Part" && b.GetIndex() == 0).PerformClick();
+            list.AlloyDropDowns[0].SelectedIndex = 2;
 
+            Assert.Null(list.PartBoxes[0].PartImage);
             Assert.Null(list.PartBoxes[0].Alloys_Code);
             Assert.Equal(0, list.PartBoxes[0].Price);
             Assert.Equal(new[] { "$0", "0", "$0", "$0" }, Figures(list, 0));
