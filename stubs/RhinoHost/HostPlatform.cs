@@ -49,7 +49,7 @@ namespace RhinoHost
                         : new sd.Bitmap((int)args[0], (int)args[1]);
                     return null;
                 case "Create" when type == typeof(Icon.IHandler) && args[0] is Stream iconStream:
-                    using (var icon = new sd.Icon(Rewound(iconStream))) image = icon.ToBitmap();
+                    using (var icon = new sd.Icon(iconStream)) image = icon.ToBitmap();
                     return null;
                 case "get_Size" when image != null:
                     return new Size(image.Width, image.Height);
@@ -118,18 +118,12 @@ namespace RhinoHost
             method?.Invoke(callback, new object[] { widget, e });
         }
 
-        /// <summary>A stream just written is read from its start, as the WPF decoders read it.</summary>
-        static Stream Rewound(Stream stream)
-        {
-            if (stream.CanSeek) stream.Position = 0;
-            return stream;
-        }
-
         static sd.Bitmap Load(Stream stream)
         {
+            // Read from the stream's position, as the decoders read it.
             using (var copy = new MemoryStream())
             {
-                Rewound(stream).CopyTo(copy);
+                stream.CopyTo(copy);
                 using (var loaded = sd.Image.FromStream(copy)) return new sd.Bitmap(loaded);
             }
         }

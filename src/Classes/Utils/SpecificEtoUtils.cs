@@ -23,6 +23,7 @@ namespace ElleVel.Classes.Utils
             using (MemoryStream ms = new MemoryStream())
             {
                 value.Save(ms);
+                ms.Position = 0;
 
                 // The icon is built while the stream is still open, before it is disposed.
                 icon = new Eto.Drawing.Icon(ms);
@@ -47,6 +48,7 @@ namespace ElleVel.Classes.Utils
             using (MemoryStream ms = new MemoryStream())
             {
                 value.Save(ms, format);
+                ms.Position = 0;
 
                 // format decides how the image is encoded on its way through the stream.
                 bitmap = new Eto.Drawing.Bitmap(ms);
