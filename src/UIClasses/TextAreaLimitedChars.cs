@@ -22,11 +22,11 @@ namespace ElleVel.UIClasses
 
         private void TextAreaLimitedChars_TextInput(object sender, TextInputEventArgs e)
         {
-            // Keeps the first _maxLength characters and refuses input past them; a negative limit
-            // makes Substring throw.
-            if (this.Text.Length >= _maxLength)
+            // Keeps the first _maxLength characters and refuses input, typed or pasted, that would
+            // go past them; a negative limit makes Substring throw.
+            if (this.Text.Length + e.Text.Length > _maxLength)
             {
-                this.Text = this.Text.Substring(0, _maxLength);
+                this.Text = this.Text.Substring(0, System.Math.Min(this.Text.Length, _maxLength));
                 e.Cancel = true;
             }
         }

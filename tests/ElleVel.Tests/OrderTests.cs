@@ -71,6 +71,10 @@ namespace ElleVel.Tests
             var comment = Host.Find<UIClasses.TextAreaLimitedChars>(list).First();
             RhinoHost.Launcher.Type(comment, "A comment that runs past twenty characters");
             Assert.Equal("A comment that runs ", comment.Text);
+            comment.Text = "Polish";
+            var paste = new TextInputEventArgs(" and engrave the band");
+            ((Control.ICallback)((ICallbackSource)comment).Callback).OnTextInput(comment, paste);
+            Assert.True(paste.Cancel);
             Assert.Equal(comment.Text, list.PartBoxes[0].Comment);
             Assert.Single(Host.Find<TextBox>(list), b => b.Style == "AldevoReferenceInput");
         }
