@@ -50,7 +50,7 @@ namespace ElleVel
         private static void LoadStylesFromResourceFile()
         {
             var assembly = Assembly.GetAssembly(typeof(PluginLoader));
-            var stream = assembly.GetManifestResourceStream("ElleVel.Resources.Embedded.Themes.PrivivelTheme.xaml");
+            using var stream = assembly.GetManifestResourceStream("ElleVel.Resources.Embedded.Themes.PrivivelTheme.xaml");
             var theme = (ResourceDictionary)System.Windows.Markup.XamlReader.Load(stream);
 
             // Buttons get their text colour copied from the theme's Foreground setter as well,

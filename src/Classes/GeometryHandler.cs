@@ -197,10 +197,10 @@ namespace ElleVel.Classes
             using (var g = new Eto.Drawing.Graphics(bitmap))
             {
                 // The strip behind the note is filled with the colour of pixel (1,1), which is
-                // taken as the background.
+                // taken as the background, at the note's height.
                 Eto.Drawing.SolidBrush b = new(bitmap.GetPixel(1, 1));
 
-                Eto.Drawing.Rectangle rectf = new(10, 10, 600, 30);
+                Eto.Drawing.Rectangle rectf = new(10, (int)point.Y - 5, 600, 30);
 
                 g.FillRectangle(b, rectf);
                 g.DrawText(new Eto.Drawing.Font("Arial", fontsize), Eto.Drawing.Brushes.Red, point, Text);

@@ -133,13 +133,13 @@ namespace ElleVel.Classes
                     // The whole response body is stored as the token as-is, with no JSON parsing
                     // or trimming.
                     verificationToken = token.Result;
+                    this.user = u;
                 }
 
                 resultCode = response.Result.StatusCode;
             }
-            this.user = u;
-            // On a failed status the earlier token is returned unchanged, yet the user is still
-            // replaced with the new login.
+            // On a failed status the earlier token and user are kept and the token is returned
+            // unchanged.
             return verificationToken;
 
         }
