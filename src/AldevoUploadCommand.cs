@@ -35,13 +35,13 @@ namespace ElleVel
             // RunCommand again once the result is known.
             if (Authenticated<1)
             {
-                LoginViewGrid tempUpload = new PlatformViews.LoginViewGrid();
+                LoginViewGrid loginView = new PlatformViews.LoginViewGrid();
                 
                 // The event is static: the handler is removed before it is added, so only one
                 // subscription stands however often the user is asked to log in.
-                PlatformViews.LoginViewGrid.OnValidation -= UserValidate_OnValidation;
-                PlatformViews.LoginViewGrid.OnValidation += UserValidate_OnValidation;
-                tempUpload.Show();
+                PlatformViews.LoginViewGrid.OnValidation -= LoginViewGrid_OnValidation;
+                PlatformViews.LoginViewGrid.OnValidation += LoginViewGrid_OnValidation;
+                loginView.Show();
 
                 return Result.Failure;
             }
@@ -59,13 +59,13 @@ namespace ElleVel
 
 
             // GetInstance suggests one shared part list window rather than a new one per run.
-            PlatformViews.PartListViewGrid tempUpload1 = PartListViewGrid.GetInstance(jewellerymaster);
-            tempUpload1.Show();
+            PlatformViews.PartListViewGrid partListView = PartListViewGrid.GetInstance(jewellerymaster);
+            partListView.Show();
 
             return Result.Success;
         }
 
-        void UserValidate_OnValidation(object sender, EventArgs e)
+        void LoginViewGrid_OnValidation(object sender, EventArgs e)
         {
             PlatformViews.LoginViewGrid loginView = sender as PlatformViews.LoginViewGrid;
             

@@ -102,17 +102,17 @@ namespace ElleVel.PlatformViews
             client.AuthenticateUserAndGetToken(Username, Password, out loginCode);
             if (loginCode == HttpStatusCode.OK)
             {
-                string request = client.GetJewlleryMaster();
+                string jewelleryMasterResult = client.GetJewlleryMaster();
                 // An empty master response fails with 0 before anything is saved or OnValidation
                 // is raised.
-                if (string.IsNullOrEmpty(request))
+                if (string.IsNullOrEmpty(jewelleryMasterResult))
                 {
-                    return 0;
+                    return (int)ResultCode.Unexpected;
                 }
 
                 AldevoUploadCommand.jewellerymaster =
                     Newtonsoft.Json.JsonConvert.DeserializeObject<JewelleryMaster>(
-                        request
+                        jewelleryMasterResult
                     );
 
                 // The saved user name is trimmed; the password is saved as it was typed, so the
@@ -130,9 +130,9 @@ namespace ElleVel.PlatformViews
 
                 // Listeners are notified only after the jewellery master is loaded and the
                 // credentials are stored or removed, and they read the result as success.
-                _authenticationResult = 1;
+                _authenticationResult = (int)ResultCode.SuccessLogin;
                 OnValidation?.Invoke(this, EventArgs.Empty);
-                return 1;
+                return (int)ResultCode.SuccessLogin;
             }
             else if (loginCode == HttpStatusCode.BadRequest)
             {
@@ -141,7 +141,7 @@ namespace ElleVel.PlatformViews
                     MessageBoxType.Information);
 
                 this.Close();
-                return 3;
+                return (int)ResultCode.AuthenticationError;
             }
             else if (loginCode == HttpStatusCode.Unauthorized)
             {
@@ -149,10 +149,10 @@ namespace ElleVel.PlatformViews
                     "Login Failed",
                     MessageBoxType.Information);
 
-                return 2;
+                return (int)ResultCode.WrongLogin;
             }
 
-            return 0;
+            return (int)ResultCode.Unexpected;
         }
         private static string ProtectStoredPassword(string password)
         {
@@ -188,8 +188,8 @@ namespace ElleVel.PlatformViews
         protected override void OnClosed(EventArgs e)
         {
             // Runs on every close; only a successful login marks the command as signed in.
-            if (_authenticationResult == 1)
-                AldevoUploadCommand.Authenticated = 1;
+            if (_authenticationResult == (int)ResultCode.SuccessLogin)
+                AldevoUploadCommand.Authenticated = (int)ResultCode.SuccessLogin;
             base.OnClosed(e);
         }
         private void ChangeLoginImage(Task<Image> antecedent)
