@@ -26,7 +26,7 @@ namespace ElleVel.PlatformViews {
         internal IndexedDropdown[] AlloyDropDowns;
         private Control orginalPartLayout;
         private ImageView[] PartThumbnails;
-        private NumericMaskedTextBox<int>[] quantityButtons;
+        private NumericMaskedTextBox<int>[] quantityBoxes;
         private TextBox[] AlloyPriceLabels;
         private TextBox[] WeightLabels;
         private TextBox[] PrintFeeLabels;
@@ -57,7 +57,7 @@ namespace ElleVel.PlatformViews {
 
             PartThumbnails = new ImageView[PartCount];
             AlloyDropDowns = new IndexedDropdown[PartCount];
-            quantityButtons = new NumericMaskedTextBox<int>[PartCount];
+            quantityBoxes = new NumericMaskedTextBox<int>[PartCount];
             PrintFeeLabels = new TextBox[PartCount];
             AlloyPriceLabels = new TextBox[PartCount];
             WeightLabels = new TextBox[PartCount];
@@ -69,69 +69,69 @@ namespace ElleVel.PlatformViews {
         public void AddPart(object sender) {
             // if this was called from an event other then the
             // add part button it will not have the correct index
-            var loopIndex = (sender as IIndexedControl)?.GetIndex() ?? 0;
+            var index = (sender as IIndexedControl)?.GetIndex() ?? 0;
 
             var partGeo = GeometryHandler.GetGeometry();
             if (partGeo == null || partGeo.Count <= 0)
                 return;
 
-            PartThumbnails[loopIndex].Image = GeometryHandler.GetImageFromViewPort(partGeo);
-            PartBoxes[loopIndex].RhinoObjects = partGeo;
+            PartThumbnails[index].Image = GeometryHandler.GetImageFromViewPort(partGeo);
+            PartBoxes[index].RhinoObjects = partGeo;
             // The stored image is the same bitmap as the thumbnail; the quotation view and the
             // upload both read it from here.
-            PartBoxes[loopIndex].PartImage = (Bitmap)PartThumbnails[loopIndex].Image;
-            PartBoxes[loopIndex].PartMesh = GeometryHandler.GetMeshesFromGeometry(partGeo);
-            PartBoxes[loopIndex].BoundingBox = GeometryHandler.BoundingBoxFromObjects(partGeo);
+            PartBoxes[index].PartImage = (Bitmap)PartThumbnails[index].Image;
+            PartBoxes[index].PartMesh = GeometryHandler.GetMeshesFromGeometry(partGeo);
+            PartBoxes[index].BoundingBox = GeometryHandler.BoundingBoxFromObjects(partGeo);
             // A newly added part always has a quantity of at least 1, but a quantity the user
             // already entered is kept.
-            PartBoxes[loopIndex].QTY = PartBoxes[loopIndex].QTY <= 0 ? 1 : PartBoxes[loopIndex].QTY;
-            quantityButtons[loopIndex].Value = PartBoxes[loopIndex].QTY;
-            quantityButtons[loopIndex].Enabled = true;
+            PartBoxes[index].QTY = PartBoxes[index].QTY <= 0 ? 1 : PartBoxes[index].QTY;
+            quantityBoxes[index].Value = PartBoxes[index].QTY;
+            quantityBoxes[index].Enabled = true;
 
-            SelectionChanged(sender, loopIndex);
+            SelectionChanged(sender, index);
         }
 
         public void SelectionChanged(object sender) {
-            var loopIndex = (sender as IIndexedControl)?.GetIndex() ?? 0;
+            var index = (sender as IIndexedControl)?.GetIndex() ?? 0;
 
-            SelectionChanged(sender, loopIndex);
+            SelectionChanged(sender, index);
         }
 
-        public void SelectionChanged(object sender, int index2) {
+        public void SelectionChanged(object sender, int index) {
             // Guards against an index past the six part slots; a negative index is not checked.
-            if (index2 >= PartBoxes.Count)
+            if (index >= PartBoxes.Count)
                 return;
 
             // Slots that have no part yet are skipped, so changing the alloy or quantity of an
             // empty slot leaves the stored prices and labels as they are.
-            if (PartBoxes[index2].PartMesh == null)
+            if (PartBoxes[index].PartMesh == null)
                 return;
 
             // The dropdown index is used directly as an index into AlloyCode, so AlloyDescription
             // and AlloyCode must hold the same alloys in the same order.
-            PartBoxes[index2].Alloys_Code = ConfigReader.AlloyCode[AlloyDropDowns[index2].SelectedIndex];
-            PartBoxes[index2].Alloys_Name = AlloyDropDowns[index2].SelectedValue.ToString();
+            PartBoxes[index].Alloys_Code = ConfigReader.AlloyCode[AlloyDropDowns[index].SelectedIndex];
+            PartBoxes[index].Alloys_Name = AlloyDropDowns[index].SelectedValue.ToString();
 
             // Volume is rounded to 2 places before the fee and price are worked out, so both use
             // the rounded value.
-            PartBoxes[index2].Volume = Math.Round(GeometryHandler.GetVolume(PartBoxes[index2].PartMesh), 2);
+            PartBoxes[index].Volume = Math.Round(GeometryHandler.GetVolume(PartBoxes[index].PartMesh), 2);
 
-            PartBoxes[index2].PrintFee = Math.Round(CalculatePrintFee(PartBoxes[index2].Volume, index2), 2);
+            PartBoxes[index].PrintFee = Math.Round(CalculatePrintFee(PartBoxes[index].Volume, index), 2);
 
             // Looks the code up again to find the price index; if AlloyCode holds duplicate codes,
             // this picks the first one, which may not be the selected one.
-            var aIndex = ConfigReader.AlloyCode.IndexOf(PartBoxes[index2].Alloys_Code);
+            var alloyIndex = ConfigReader.AlloyCode.IndexOf(PartBoxes[index].Alloys_Code);
 
-            PartBoxes[index2].Alloys_Price = ConfigReader.AlloyPrice[aIndex];
+            PartBoxes[index].Alloys_Price = ConfigReader.AlloyPrice[alloyIndex];
 
-            PartBoxes[index2].Price = Math.Round(GetPrice(
-                index2,
-                PartBoxes[index2].Alloys_Code,
-                PartBoxes[index2].Volume, PartBoxes[index2].Alloys_Price,
+            PartBoxes[index].Price = Math.Round(GetPrice(
+                index,
+                PartBoxes[index].Alloys_Code,
+                PartBoxes[index].Volume, PartBoxes[index].Alloys_Price,
                 out var weight), 2);
-            PartBoxes[index2].Weight = weight;
+            PartBoxes[index].Weight = weight;
 
-            RepopulateLabels(index2);
+            RepopulateLabels(index);
         }
 
         /// <summary>
@@ -226,14 +226,14 @@ namespace ElleVel.PlatformViews {
             PartBoxes[i].PartMesh = null;
             PartBoxes[i].PartImage = null;
             PartBoxes[i].QTY = 1;
-            quantityButtons[i].Value = 1;
+            quantityBoxes[i].Value = 1;
             PartBoxes[i].Alloys_Code = null;
             PartBoxes[i].Volume = 0.0;
             PartBoxes[i].Alloys_Price = 0.0;
             PartBoxes[i].Price = 0.0;
             PartBoxes[i].PrintFee = 0.0;
             PartBoxes[i].Weight = 0.0;
-            quantityButtons[i].Enabled = false;
+            quantityBoxes[i].Enabled = false;
 
             PartThumbnails[i].Image = Resources.Resources.PrivivelIcon.ToEto();
 
@@ -321,7 +321,7 @@ namespace ElleVel.PlatformViews {
             ZipFile.CreateFromDirectory(palDocDir, Path.Combine(zipDir, filename + ".zip"));
 
 
-            var uvg = new UploadViewGrid(
+            var uploadView = new UploadViewGrid(
                 new AzureUploadObject {
                     PartCollection = PartBoxes,
                     zipPath = Path.Combine(zipDir, filename + ".zip"),
@@ -338,9 +338,9 @@ namespace ElleVel.PlatformViews {
             // A cancellation is uploaded at once without showing any UI; an order opens the upload
             // window so the user can start it.
             if (cancelled) {
-                uvg.StartUpload(null, null);
+                uploadView.StartUpload(null, null);
             } else {
-                uvg.Show();
+                uploadView.Show();
             }
 
         }
@@ -478,7 +478,7 @@ namespace ElleVel.PlatformViews {
                 partRemove.Click += onRemovePart;
 
                 var formLayout = TableLayout.HorizontalScaled(10, null, null, partAdd, partRemove);
-                formLayout.Padding = new Padding((int)29, 0, 0, 0);
+                formLayout.Padding = new Padding(29, 0, 0, 0);
 
                 stackLayout.Items.Add(formLayout);
 
@@ -520,15 +520,15 @@ namespace ElleVel.PlatformViews {
             var quantityCell = GetQuantityCell(loopIndex);
             var printFeeCell = GetPrintFeeCell(loopIndex);
 
-            var innerLayout2 = new StackLayout {
+            var inputsLayout = new StackLayout {
                 Orientation = Orientation.Horizontal,
                 Spacing = 10,
             };
-            innerLayout2.Items.Add(alloyCell);
-            innerLayout2.Items.Add(quantityCell);
-            innerLayout2.Items.Add(printFeeCell);
-            innerLayout2.Items.Add(null);
-            formLayout.Items.Add(innerLayout2);
+            inputsLayout.Items.Add(alloyCell);
+            inputsLayout.Items.Add(quantityCell);
+            inputsLayout.Items.Add(printFeeCell);
+            inputsLayout.Items.Add(null);
+            formLayout.Items.Add(inputsLayout);
 
             var weight = new TextBox {
                 Text = "0.00",
@@ -639,7 +639,7 @@ namespace ElleVel.PlatformViews {
             indexBox.ValueBinding.Bind(PartBoxes[index], pb => pb.QTY);
             indexBox.ValueChanged += (sender, e) => SelectionChanged(sender);
 
-            quantityButtons[index] = indexBox;
+            quantityBoxes[index] = indexBox;
 
             return new StackLayout {
                 Items = {
@@ -686,7 +686,7 @@ namespace ElleVel.PlatformViews {
         private void BuildSummaryForm() {
             var partListLayout = new TableLayout {
                 Spacing = new Size(30, 10),
-                BackgroundColor = Color.FromArgb(255, 255, 255, 255),
+                BackgroundColor = UIColors.CyleriaWhite,
                 Padding = new Padding(25, 35),
             };
             var formLayout = new TableLayout {
@@ -857,14 +857,14 @@ namespace ElleVel.PlatformViews {
                     },
                 };
 
-                var CommentLabel = new UIClasses.TextAreaLimitedChars {
+                var commentBox = new UIClasses.TextAreaLimitedChars {
                     Text = "",
                     Style = "AldevoCommentTextArea"
                 };
 
                 // The comment is bound to the part, so text typed here reaches the XML metadata
                 // when the order is sent.
-                CommentLabel.TextBinding.Bind(partBox, pb => pb.Comment);
+                commentBox.TextBinding.Bind(partBox, pb => pb.Comment);
 
                 var cellData = new TableLayout {
                     Spacing = new Size(5, 5),
@@ -899,7 +899,7 @@ namespace ElleVel.PlatformViews {
                     Style="AldevoLabelGray",
                   }
                 },
-                { CommentLabel },
+                { commentBox },
                 null
                     },
                 };
