@@ -24,7 +24,7 @@ namespace ElleVel.ToolForms
         /// <summary>
         /// Strut length along the surface normal.
         /// </summary>
-        public static double KD = 3.0;
+        public static double strutLength = 3.0;
         public static double bottomDiameter = 0.45;
         public static string RB = "N";
         
@@ -32,7 +32,7 @@ namespace ElleVel.ToolForms
         public static Vector3d Dir = Vector3d.Zero;
         public static Mesh Support = new Mesh();
 
-        public static MeshPoint NNormal;
+        public static MeshPoint meshPoint;
         
         public static Curve[] Waterline = null;
         public static bool Base = true;
@@ -77,13 +77,13 @@ namespace ElleVel.ToolForms
                 gp.DynamicDraw += delegate (object sender, GetPointDrawEventArgs e)
                 {
                     point = e.CurrentPoint;
-                    // The closest-point search tolerance is 0.01; a miss gives null NNormal and
+                    // The closest-point search tolerance is 0.01; a miss gives null meshPoint and
                     // NormalAt fails.
-                    NNormal = Meshpart.ClosestMeshPoint(point, 0.01);
-                    Dir = Meshpart.NormalAt(NNormal);
+                    meshPoint = Meshpart.ClosestMeshPoint(point, 0.01);
+                    Dir = Meshpart.NormalAt(meshPoint);
                     Waterline = Curve.ProjectToMesh(new Line(new Point3d(minp.X, minp.Y, point.Z), new Point3d(maxp.X, maxp.Y, point.Z)).ToNurbsCurve(), Meshpart, Vector3d.YAxis, 0.1);
 
-                    PrivivelConduit.ConduitMesh = SupportTypes.NormalSupport(point, Dir, topDiameter, bottomDiameter, KD);
+                    PrivivelConduit.ConduitMesh = SupportTypes.NormalSupport(point, Dir, topDiameter, bottomDiameter, strutLength);
                     PrivivelConduit.ConduitCurveList = Waterline.ToList();
                 };
 
