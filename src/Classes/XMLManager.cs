@@ -31,7 +31,7 @@ namespace ElleVel.Classes
                 writer.WriteStartElement("Job");
 
                 writer.WriteElementString("JobNumber", JobNumber);
-                writer.WriteElementString("AzureContainer", "rhinofiles");
+                writer.WriteElementString("AzureContainer", AzureUploadObject.ContainerName);
                 writer.WriteElementString("MasterFile", MasterFile);
                 writer.WriteElementString("ReferenceNumber", referenceNumber ?? string.Empty);
                 // The local time is written with "/" as the date separator whatever the culture.

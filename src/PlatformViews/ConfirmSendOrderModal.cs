@@ -57,16 +57,16 @@ namespace ElleVel.PlatformViews
 
             mainContainer.Items.Add(titleLabel);
             mainContainer.Items.Add(contentLabel);
-            StackLayout buttonSendRoles = new StackLayout
+            StackLayout buttonsLayout = new StackLayout
             {
                 HorizontalContentAlignment = HorizontalAlignment.Center,
                 Orientation = Orientation.Horizontal,
                 Spacing = 10
 
             };
-            buttonSendRoles.Items.Add(refusalButton);
-            buttonSendRoles.Items.Add(confirmButton);
-            mainContainer.Items.Add(buttonSendRoles);
+            buttonsLayout.Items.Add(refusalButton);
+            buttonsLayout.Items.Add(confirmButton);
+            mainContainer.Items.Add(buttonsLayout);
             this.Content = mainContainer;
         }
         /// <summary>

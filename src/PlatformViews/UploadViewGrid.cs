@@ -97,7 +97,7 @@ namespace ElleVel.PlatformViews
         {
             // Rounded share of the zip sent, e.g. 3,145,728 of 10,485,760 bytes gives 30. A
             // totalAmount of zero divides by zero.
-            return (int)Math.Round(100.0 * ((double)progressSoFar / (double)totalAmount));
+            return (int)Math.Round(100.0 * ((double)progressSoFar / totalAmount));
         }
         
         /// <summary>
